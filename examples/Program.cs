@@ -13,6 +13,7 @@ namespace Examples
             {
                 case "belnolix": return BelnoLixExample.Run(rest);
                 case "opc": return OpcExample.Run(rest);
+                case "engine": return EngineExample.Run(rest);
                 default:
                     Console.Error.WriteLine("usage: Examples.exe belnolix|engine|ipc|block|comdrv|opc [input...]");
                     return 2;
