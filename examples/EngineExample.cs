@@ -133,7 +133,7 @@ namespace Examples
             List(e.MemoriesTimeSpan);
         }
 
-        private static void List<T>(Memory<T>[] memories) where T : IEquatable<T>
+        private static void List<T>(JalriTro.Engine.Memory<T>[] memories) where T : IEquatable<T>
         {
             foreach (var m in memories.Where(m => m.HasName))
                 Console.WriteLine(FormattableString.Invariant($"  {m.MemoryType} {typeof(T).Name}[{m.Address}] {m.Name} = {m.Value}"));
