@@ -76,7 +76,7 @@ namespace JalriTro.Plugins.FunctionBlocks
                         // The cast back to the narrow signed type drops the bits shifted above the
                         // width and reinterprets the top bit as sign, for example 0x81 rotated by
                         // 1 gives 3.
-                        output.Value = (sbyte) ((inputValue << rotations) | (inputValue >> (8 - rotations)));
+                        output.Value = (sbyte) ((inputValue << rotations) | ((inputValue & 0xFF) >> (8 - rotations)));
                         logEnabled = true;
                     }
                     else
@@ -85,7 +85,7 @@ namespace JalriTro.Plugins.FunctionBlocks
                         {
                             rotations = System.Convert.ToInt32(rotationsLeft.Value) % 16;
                             inputValue = System.Convert.ToInt16(input.Value);
-                            output.Value = (short) ((inputValue << rotations) | (inputValue >> (16 - rotations)));
+                            output.Value = (short) ((inputValue << rotations) | ((inputValue & 0xFFFF) >> (16 - rotations)));
                             logEnabled = true;
                         }
                         else if (base3 == 32)
@@ -95,14 +95,14 @@ namespace JalriTro.Plugins.FunctionBlocks
                             // C# masks an int-sized shift count to 5 bits only for int operands;
                             // here the operand is long, so the shift by 32 - rotations uses the
                             // full count before the int cast truncates.
-                            output.Value = (int) ((inputValue << rotations) | (inputValue >> (32 - rotations)));
+                            output.Value = (int) ((inputValue << rotations) | ((inputValue & 0xFFFFFFFF) >> (32 - rotations)));
                             logEnabled = true;
                         }
                         else if (base3 == 64)
                         {
                             rotations = System.Convert.ToInt32(rotationsLeft.Value) % 64;
                             inputValue = System.Convert.ToInt64(input.Value);
-                            output.Value = (long) ((inputValue << rotations) | (inputValue >> (64 - rotations)));
+                            output.Value = (long) ((inputValue << rotations) | (long) ((ulong) inputValue >> (64 - rotations)));
                             logEnabled = true;
                         }
                         else

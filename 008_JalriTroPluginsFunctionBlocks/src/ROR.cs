@@ -76,7 +76,7 @@ namespace JalriTro.Plugins.FunctionBlocks
                         // Bits moved past the low end return at the top through the left shift by
                         // the width minus the count, and the signed cast keeps only the low width
                         // bits. For example, 1 at 8 bits rotated by 1 gives -128.
-                        output.Value = (sbyte) ((inputValue >> rotations) | (inputValue << (8 - rotations)));
+                        output.Value = (sbyte) (((inputValue & 0xFF) >> rotations) | (inputValue << (8 - rotations)));
                         logEnabled = true;
                     }
                     else
@@ -85,7 +85,7 @@ namespace JalriTro.Plugins.FunctionBlocks
                         {
                             rotations = System.Convert.ToInt32(rotationsRight.Value) % 16;
                             inputValue = System.Convert.ToInt16(input.Value);
-                            output.Value = (short) ((inputValue >> rotations) | (inputValue << (16 - rotations)));
+                            output.Value = (short) (((inputValue & 0xFFFF) >> rotations) | (inputValue << (16 - rotations)));
                             logEnabled = true;
                         }
                         else if (base3 == 32)
@@ -94,14 +94,14 @@ namespace JalriTro.Plugins.FunctionBlocks
                             inputValue = System.Convert.ToInt32(input.Value);
                             // The operand is long, so the left shift by 32 - rotations is not
                             // masked; the int cast then drops everything above bit 31.
-                            output.Value = (int) ((inputValue >> rotations) | (inputValue << (32 - rotations)));
+                            output.Value = (int) (((inputValue & 0xFFFFFFFF) >> rotations) | (inputValue << (32 - rotations)));
                             logEnabled = true;
                         }
                         else if (base3 == 64)
                         {
                             rotations = System.Convert.ToInt32(rotationsRight.Value) % 64;
                             inputValue = System.Convert.ToInt64(input.Value);
-                            output.Value = (long) ((inputValue >> rotations) | (inputValue << (64 - rotations)));
+                            output.Value = (long) ((long) ((ulong) inputValue >> rotations) | (inputValue << (64 - rotations)));
                             logEnabled = true;
                         }
                         else

@@ -65,7 +65,7 @@ namespace JalriTro.Plugins.FunctionBlocks
                 }
                 // The mask is 2^width - 1, for example 255 for 8 bits. Input is truncated toward
                 // zero by the long cast, not rounded, unlike the other shift blocks.
-                var mask = (long) (Math.Pow(2, base3) - 1);
+                var mask = (long) (ulong.MaxValue >> (64 - base3));
                 long aux = ((long) input.Value) >> shifts;
                 // For -8 shifted by 1 at 8 bits, aux = -4 and OR with ~255 keeps -4.
                 output.Value = input.Value >= 0 ? (aux & mask) : (aux | ~mask);
