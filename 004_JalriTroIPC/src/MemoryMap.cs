@@ -99,7 +99,7 @@ namespace JalriTro.IPC
             // of them.
             add
             {
-                _inputNamesChanged = value;
+                _inputNamesChanged += value;
                 foreach (var input in _inputs)
                     input.Active = true;
             }
@@ -109,7 +109,7 @@ namespace JalriTro.IPC
         {
             add
             {
-                _inputValuesChanged = value;
+                _inputValuesChanged += value;
                 foreach (var input in _inputs)
                     input.Active = true;
             }
@@ -120,7 +120,7 @@ namespace JalriTro.IPC
         {
             add
             {
-                _outputNamesChanged = value;
+                _outputNamesChanged += value;
                 foreach (var output in _outputs)
                     output.Active = true;
             }
@@ -130,7 +130,7 @@ namespace JalriTro.IPC
         {
             add
             {
-                _outputValuesChanged = value;
+                _outputValuesChanged += value;
                 foreach (var output in _outputs)
                     output.Active = true;
             }
@@ -141,7 +141,7 @@ namespace JalriTro.IPC
         {
             add
             {
-                _memoryNamesChanged = value;
+                _memoryNamesChanged += value;
                 foreach (var memory in _memories)
                     memory.Active = true;
             }
@@ -151,7 +151,7 @@ namespace JalriTro.IPC
         {
             add
             {
-                _memoryValuesChanged = value;
+                _memoryValuesChanged += value;
                 foreach (var memory in _memories)
                     memory.Active = true;
             }
