@@ -15,6 +15,7 @@ namespace Examples
                 case "opc": return OpcExample.Run(rest);
                 case "engine": return EngineExample.Run(rest);
                 case "block": return BlockRunner.Run(rest);
+                case "ipc": return IpcExample.Run(rest);
                 default:
                     Console.Error.WriteLine("usage: Examples.exe belnolix|engine|ipc|block|comdrv|opc [input...]");
                     return 2;
