@@ -74,7 +74,7 @@ namespace Examples
             return 0;
         }
 
-        private static Memory<T> Copy<T>(Memory<T> from, Memory<T> to) where T : IEquatable<T>
+        private static JalriTro.IPC.Memory<T> Copy<T>(JalriTro.IPC.Memory<T> from, JalriTro.IPC.Memory<T> to) where T : IEquatable<T>
         {
             to.Name = from.Name;
             to.Value = from.Value;
