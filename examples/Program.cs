@@ -12,6 +12,7 @@ namespace Examples
             switch (args.FirstOrDefault())
             {
                 case "belnolix": return BelnoLixExample.Run(rest);
+                case "comdrv": return ComDrvExample.Run(rest);
                 default:
                     Console.Error.WriteLine("usage: Examples.exe belnolix|engine|ipc|block|comdrv|opc [input...]");
                     return 2;
