@@ -9,6 +9,7 @@
  * always refuses; nothing else needs it. */
 #define _GNU_SOURCE
 #include <arpa/inet.h>
+#include <errno.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -71,7 +72,8 @@ static u8 *area(int h, u32 op, u32 nr, u32 addr, u32 n, int write, u16 *err)
 {
     struct conn *c = conn(h, err);
     if (!c) return NULL;
-    if (c->delay) usleep(c->delay * 1000u);
+    struct timespec pause = {c->delay / 1000, c->delay % 1000 * 1000000L};
+    while (c->delay && nanosleep(&pause, &pause) != 0 && errno == EINTR) {} /* Mono's signals cut sleeps short */
     if (c->trace) fprintf(c->trace, "%s area %u DB %u address %u, %u bytes\n", write ? "write" : "read", op, nr, addr, n);
     if (op == 100 || op == 101) {
         if ((addr *= 2) + n > sizeof timers) { fail(err, E_RANGE); return NULL; }
