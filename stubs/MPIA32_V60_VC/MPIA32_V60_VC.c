@@ -82,7 +82,7 @@ static u8 *area(int h, u32 op, u32 nr, u32 addr, u32 n, int write, u16 *err)
     if (op == 4 || op == 5) {
         if (nr == 0 || nr > 65535) { fail(err, E_PARAM); return NULL; }
         if (!db[nr].d && !write) { fail(err, E_NODB); return NULL; }
-        if (addr + n > db[nr].n) {
+        if (!db[nr].d || addr + n > db[nr].n) {
             u8 *d;
             if (!write || addr + n > 65535) { fail(err, E_RANGE); return NULL; }
             if (!(d = realloc(db[nr].d, addr + n + 1))) { fail(err, E_MEMORY); return NULL; }
