@@ -16,6 +16,7 @@ namespace Examples
                 case "engine": return EngineExample.Run(rest);
                 case "block": return BlockRunner.Run(rest);
                 case "ipc": return IpcExample.Run(rest);
+                case "comdrv": return ComDrvExample.Run(rest);
                 default:
                     Console.Error.WriteLine("usage: Examples.exe belnolix|engine|ipc|block|comdrv|opc [input...]");
                     return 2;
