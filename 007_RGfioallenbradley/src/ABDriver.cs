@@ -169,6 +169,59 @@ namespace RG.fio_allenbradley
         }
 
         /// <summary>
+        /// Keeps at most one write block per element type, rebuilt as Read does; its tags are only
+        /// queued for writing, which the next Update carries out, and never scanned.
+        /// </summary>
+        public void Write<T>(int offset, int count, string prefix, T[] values, out bool[] results, out string[] infos)
+        {
+            ABChunk<T> chunk = null;
+            ABChunkBase baseChunk;
+
+            if (writeCache.TryGetValue(typeof(T), out baseChunk))
+                chunk = baseChunk as ABChunk<T>;
+
+            if (chunk != null)
+            {
+                if (offset != chunk.Offset ||
+                    count != chunk.Count ||
+                    prefix != chunk.Prefix)
+                {
+                    if (debug)
+                    {
+                        var txt = new StringBuilder("Parameter change:");
+                        if (prefix != chunk.Prefix)
+                            txt.AppendFormat(" Prefix: {0} -> {1}", chunk.Prefix, prefix);
+                        if (offset != chunk.Offset)
+                            txt.AppendFormat(" Offset: {0} -> {1}", chunk.Offset, offset);
+                        if (count != chunk.Count)
+                            txt.AppendFormat(" Count: {0} -> {1}", chunk.Count, count);
+                        Console.WriteLine(txt);
+                    }
+                    ctrl.RemoveChunk(chunk);
+                    writeCache[typeof(T)] = null;
+                    chunk = null;
+                }
+            }
+            if (chunk == null)
+            {
+                if (debug)
+                    Console.WriteLine(string.Format("New chunk: {0}{1}:{2}", prefix, offset, (offset + count)));
+                chunk = new ABChunk<T>(offset, count, prefix, ctrl);
+                writeCache[typeof(T)] = chunk;
+            }
+
+            for (int i = 0; i < chunk.Tags.Length; ++i)
+            {
+                if (chunk.Results[i])
+                    chunk.Tags[i].Value = values[i];
+            }
+            ctrl.WriteTags(chunk.Tags);
+
+            results = chunk.Results;
+            infos = chunk.Infos;
+        }
+
+        /// <summary>
         /// Widening pairs such as Int16 to Int32 or Single to Double count as castable besides
         /// plain assignability.
         /// </summary>
