@@ -92,7 +92,11 @@ namespace RG.fio_allenbradley
             return ctrl.Update(out errorMessage);
         }
 
-        public void Read<T>(int offset, int count, string prefix, out T[] values, out bool[] results, out string[] infos)
+        /// <summary>
+        /// The cached chunk of element type T, built anew when there is none or when offset, count
+        /// or prefix change; only a scanned chunk joins the scan group.
+        /// </summary>
+        private ABChunk<T> CachedChunk<T>(Dictionary<Type, ABChunkBase> cache, int offset, int count, string prefix, bool scan)
         {
             ABChunk<T> chunk = null;
             ABChunkBase baseChunk;
@@ -122,7 +126,7 @@ namespace RG.fio_allenbradley
                     ctrl.RemoveChunk(chunk);
                     // The entry is set to null instead of removed; the null check below then
                     // rebuilds it.
-                    readCache[typeof(T)] = null;
+                    cache[typeof(T)] = null;
                     chunk = null;
                 }
             }
@@ -131,9 +135,16 @@ namespace RG.fio_allenbradley
                 if (debug)
                     Console.WriteLine(string.Format("New chunk: {0}{1}:{2}", prefix, offset, (offset + count)));
                 chunk = new ABChunk<T>(offset, count, prefix, ctrl);
-                ctrl.AddChunk(chunk);
-                readCache[typeof(T)] = chunk;
+                if (scan)
+                    ctrl.AddChunk(chunk);
+                cache[typeof(T)] = chunk;
             }
+            return chunk;
+        }
+
+        public void Read<T>(int offset, int count, string prefix, out T[] values, out bool[] results, out string[] infos)
+        {
+            var chunk = CachedChunk<T>(readCache, offset, count, prefix, true);
 
             Type prevType = null;
             bool isCastable = false;
@@ -174,41 +185,7 @@ namespace RG.fio_allenbradley
         /// </summary>
         public void Write<T>(int offset, int count, string prefix, T[] values, out bool[] results, out string[] infos)
         {
-            ABChunk<T> chunk = null;
-            ABChunkBase baseChunk;
-
-            if (writeCache.TryGetValue(typeof(T), out baseChunk))
-                chunk = baseChunk as ABChunk<T>;
-
-            if (chunk != null)
-            {
-                if (offset != chunk.Offset ||
-                    count != chunk.Count ||
-                    prefix != chunk.Prefix)
-                {
-                    if (debug)
-                    {
-                        var txt = new StringBuilder("Parameter change:");
-                        if (prefix != chunk.Prefix)
-                            txt.AppendFormat(" Prefix: {0} -> {1}", chunk.Prefix, prefix);
-                        if (offset != chunk.Offset)
-                            txt.AppendFormat(" Offset: {0} -> {1}", chunk.Offset, offset);
-                        if (count != chunk.Count)
-                            txt.AppendFormat(" Count: {0} -> {1}", chunk.Count, count);
-                        Console.WriteLine(txt);
-                    }
-                    ctrl.RemoveChunk(chunk);
-                    writeCache[typeof(T)] = null;
-                    chunk = null;
-                }
-            }
-            if (chunk == null)
-            {
-                if (debug)
-                    Console.WriteLine(string.Format("New chunk: {0}{1}:{2}", prefix, offset, (offset + count)));
-                chunk = new ABChunk<T>(offset, count, prefix, ctrl);
-                writeCache[typeof(T)] = chunk;
-            }
+            var chunk = CachedChunk<T>(writeCache, offset, count, prefix, false);
 
             for (int i = 0; i < chunk.Tags.Length; ++i)
             {
