@@ -54,7 +54,8 @@ namespace Examples
             mutex.ReleaseMutex();
 
             map.Update();
-            var outputs = items.Select(i => CopyToOutput(map, i.block, i.name)).ToArray();
+            // The map holds a name cut to Memory.MaxNameLength characters, so the input is looked up under that.
+            var outputs = items.Select(i => CopyToOutput(map, i.block, i.name.Substring(0, Math.Min(i.name.Length, Memory.MaxNameLength)))).ToArray();
             for (var i = 0; i < items.Length; i++)
                 Console.WriteLine($"caller: output {Types[items[i].block]}[{outputs[i].Address}] {outputs[i].Name} = {Value(outputs[i])}");
             map.Update();

@@ -8,6 +8,13 @@ namespace Examples
     {
         private static int Main(string[] args)
         {
+            // Input that doesn't parse gets the example's usage line and exit code 2, as with no input.
+            try { return Run(args); }
+            catch (FormatException) { return Run(args.Take(1).ToArray()); }
+        }
+
+        private static int Run(string[] args)
+        {
             var rest = args.Skip(1).ToArray();
             switch (args.FirstOrDefault())
             {

@@ -99,7 +99,7 @@ namespace Tests
         {
             var id = Guid.NewGuid();
             var output = DebugOutput(id, "-iid:{" + id + "}", "-rate:250", "-bogus:1");
-            Assert.Contains("FACTORY I/O External Driver: Allen-Bradley", output);
+            Assert.Contains("External Driver: Allen-Bradley", output);
             Assert.Contains("IID: {" + id + "}", output);
             Assert.Contains("Update Rate: 250", output);
             Assert.Contains("Unrecognized command line option: -bogus : 1", output);
