@@ -228,9 +228,18 @@ namespace Tests
 
                 Assert.True(drv.MPI6_EXT_GetBlocksInPlc(DbBlock, out var blocks, out var blockCount, out _));
                 Assert.Contains((ushort)41, blocks.Take(blockCount));
-                Assert.True(drv.MPI6_EXT_LoadBlocksFromPlc(all, out var types, out var loaded, 0, out var success, 1, out _));
+                byte[] types = null;
+                ushort[] loaded = null;
+                Assert.True(drv.MPI6_EXT_LoadBlocksFromPlc(all, ref types, ref loaded, 0, out var success, 1, out _));
                 var i = Array.IndexOf(loaded, (ushort)41);
                 Assert.Equal(new byte[] { DbBlock, 1 }, new[] { types[i], success[i] });
+                // A block list of the caller's own loads just those blocks.
+                types = new[] { DbBlock };
+                loaded = new ushort[] { 41 };
+                Assert.True(drv.MPI6_EXT_LoadBlocksFromPlc(one, ref types, ref loaded, 1, out success, 1, out _));
+                Assert.Equal(1, success[0]);
+                Assert.True(drv.MPI6_GetDBNrInWldFile(one, out inFile, out inFileCount, 100, out _));
+                Assert.Equal(new ushort[] { 41 }, inFile.Take(inFileCount));
 
                 Assert.True(drv.MPI6_EXT_BackupPlc(backup, out _, out var warnings, out _));
                 Assert.Equal(0, warnings);
@@ -419,7 +428,9 @@ namespace Tests
                 Assert.True(drv.MPI6_ReadDBFromPlcAndWriteToWld(file, 60, out _));
                 Assert.False(drv.MPI6_WriteDBFromWldToPlc(file, 60, 0, out var exists));
                 Assert.True(drv.MPI6_WriteDBFromWldToPlc(file, 60, 1, out _));
-                Assert.False(drv.MPI6_EXT_LoadBlocksFromPlc(file, out _, out _, 0, out _, 2, out var fileExists));
+                byte[] types = null;
+                ushort[] numbers = null;
+                Assert.False(drv.MPI6_EXT_LoadBlocksFromPlc(file, ref types, ref numbers, 0, out _, 2, out var fileExists));
                 Assert.False(drv.MPI6_EXT_DeleteBlockPlc(0x01, 60, out var otherType));
                 Assert.False(drv.MPI6_GetDBNrInWldFile(file + ".missing", out _, out _, 10, out var noFile));
                 Assert.False(drv.MPI6_WritePlcClock(new byte[] { 0x24, 0x13, 0x01, 0, 0, 0, 0, 1 }, out var badClock));

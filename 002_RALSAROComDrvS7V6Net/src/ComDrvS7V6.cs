@@ -3161,18 +3161,20 @@ namespace RALSARO.ComDrvS7V6_Net
         /// </param>
         /// <param name="Error"></param>
         /// <returns></returns>
-        public bool MPI6_EXT_LoadBlocksFromPlc(String WldFileWithPath, out byte[] BlockTypeArray, out UInt16[] BlockNumberArray, UInt16 CountBlocks, out byte[] SuccessArray, byte ErrorIfFileExist, out UInt16 Error)
+        public bool MPI6_EXT_LoadBlocksFromPlc(String WldFileWithPath, ref byte[] BlockTypeArray, ref UInt16[] BlockNumberArray, UInt16 CountBlocks, out byte[] SuccessArray, byte ErrorIfFileExist, out UInt16 Error)
         {
             byte[] _BlockTypeArray = null;
             UInt16[] _BlockNumberArray = null;
             byte[] _SuccessArray = null;
             try
             {
-                // All three arrays are 65535 entries. Type and number arrays are created empty
-                // here, so the caller cannot pre-fill a block list through them.
+                // All three arrays are 65535 entries; the caller's block list is copied into the
+                // type and number arrays.
                 _BlockTypeArray = new byte[65535];
                 _BlockNumberArray = new UInt16[65535];
                 _SuccessArray = new byte[65535];
+                BlockTypeArray?.CopyTo(_BlockTypeArray, 0);
+                BlockNumberArray?.CopyTo(_BlockNumberArray, 0);
             }
             catch (Exception)
             {
@@ -3190,7 +3192,7 @@ namespace RALSARO.ComDrvS7V6_Net
             }
             bool retval = false;
 
-            // On a closed connection all three arrays are returned zero-filled.
+            // On a closed connection the block list comes back as passed, the success array zero-filled.
             if (!checkHandle(true, out Error))
             {
                 BlockTypeArray = _BlockTypeArray;
