@@ -24,14 +24,15 @@ namespace JalriTro.Engine
             get => _value;
             set
             {
-                // Equality is tested against the raw incoming value before clipping, so a value
-                // that clips to the current one still raises a change.
-                if (EqualityComparer<T>.Default.Equals(_value, value)) return;
+                // Equality is tested against the clipped value, so a value that clips to the
+                // current one raises no change.
+                var clipped = Clip(in value);
+                if (EqualityComparer<T>.Default.Equals(_value, clipped)) return;
 
                 // The change flag is what Block.Update uses to decide between writing and reading,
                 // so every assignment of a different value schedules a write unless Update clears
                 // the flag after a read.
-                _value = Clip(in value);
+                _value = clipped;
                 ValueHasChanged = true;
                 NotifyPropertyChanged(nameof(Value));
             }

@@ -72,13 +72,13 @@ namespace JalriTro.IPC
             set
             {
                 // Assigning an equal value is a no-op, so no change flag is set and no
-                // notification is raised.
-                if (EqualityComparer<T>.Default.Equals(_value, value))
+                // notification is raised. The clipped value is compared, so an over-long string
+                // whose clipped form is the stored one is ignored too.
+                var clipped = Clip(in value);
+                if (EqualityComparer<T>.Default.Equals(_value, clipped))
                     return;
 
-                // The comparison uses the unclipped value, so an over-long string equal to the
-                // stored one is still ignored.
-                _value = Clip(in value);
+                _value = clipped;
                 ValueHasChanged = true;
                 NotifyPropertyChanged(nameof(Value));
             }
