@@ -155,6 +155,7 @@ namespace Tests
         [InlineData("SHR", -4, -8, 1, 8)]
         [InlineData("SHR", 4, 8, 1, 64)]
         [InlineData("SHR", 0, -1, 40, 32)]
+        [InlineData("SHR", 0, -0.5, 1, 8)]
         public void Shifts_and_rotates(string name, double expected, double input, double count, int size) =>
             Assert.Equal(expected, Run(name, input, count, size));
 

@@ -88,6 +88,8 @@ namespace JalriTro.Plugins.FunctionBlocks
         public override void Reset()
         {
             _output.Value = false;
+            // A clock that was high before the reset gives no falling edge after it.
+            _previousClock = false;
         }
     }
 }

@@ -68,7 +68,7 @@ namespace JalriTro.Plugins.FunctionBlocks
                 var mask = (long) (ulong.MaxValue >> (64 - base3));
                 long aux = ((long) input.Value) >> shifts;
                 // For -8 shifted by 1 at 8 bits, aux = -4 and OR with ~255 keeps -4.
-                output.Value = input.Value >= 0 ? (aux & mask) : (aux | ~mask);
+                output.Value = aux >= 0 ? (aux & mask) : (aux | ~mask);
                 logEnabled = true;
             }
             catch(Exception ex)
