@@ -72,8 +72,10 @@ namespace Tests
             }
         }
 
-        /// <summary>Runs the .exe with -debug, calls Shutdown on the given GUID and returns what it printed.</summary>
-        static string DebugOutput(Guid id, params string[] args)
+        static string DebugOutput(Guid id, params string[] args) => DebugOutput(id, c => { }, args);
+
+        /// <summary>Runs the .exe with -debug, makes the given calls, then Shutdown on the given GUID and returns what it printed.</summary>
+        static string DebugOutput(Guid id, Action<Client> calls, params string[] args)
         {
             var info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Exe) + "\" -debug " + string.Join(" ", args))
             { UseShellExecute = false, RedirectStandardOutput = true };
@@ -83,7 +85,10 @@ namespace Tests
                 try
                 {
                     using (var c = new Client(id, 20000))
+                    {
+                        calls(c);
                         Assert.True(Call(c, "Shutdown").GetBool("ok"));
+                    }
                     Assert.True(p.WaitForExit(10000));
                 }
                 finally
@@ -186,6 +191,14 @@ namespace Tests
                 Call(d.Client, "ReadWrite", "w/i/offset", 1, "w/i/count", 1, "w/i/prefix", "N", "w/i/values", new[] { 99 });
                 Assert.Equal(new[] { 0, 0 }, ReadValid(d.Client, "r/i/offset", 0, "r/i/count", 2, "r/i/prefix", "M").GetIntArray("r/i/values"));
                 Assert.Equal(new[] { 10, 99, 30, 40 }, ReadValid(d.Client, "r/i/offset", 0, "r/i/count", 4, "r/i/prefix", "N").GetIntArray("r/i/values"));
+
+                // A read block given up for another is not written back over a value just written.
+                Call(d.Client, "ReadWrite", "w/i/offset", 0, "w/i/count", 1, "w/i/prefix", "N", "w/i/values", new[] { 5 });
+                Assert.Equal(new[] { 5, 99 }, ReadValid(d.Client, "r/i/offset", 0, "r/i/count", 2, "r/i/prefix", "N").GetIntArray("r/i/values"));
+
+                // A write at a read block's addresses gets tags of its own, named and written.
+                var reply = Call(d.Client, "ReadWrite", "r/i/offset", 4, "r/i/count", 1, "r/i/prefix", "N", "w/i/offset", 4, "w/i/count", 1, "w/i/prefix", "N", "w/i/values", new[] { 6 });
+                Assert.True(reply.GetBoolArray("w/i/results")[0]);
             }
         }
 
@@ -214,6 +227,19 @@ namespace Tests
                 Assert.False(reply.GetBoolArray("r/i/results")[0]);
                 Assert.Equal("Tag N7:256 does not exist", Infos(reply, "r/i/")[0]);
             }
+        }
+
+        [Fact]
+        public void Update_ReportsAFailedWrite()
+        {
+            var id = Guid.NewGuid();
+            var output = DebugOutput(id, c =>
+            {
+                Assert.True(Call(c, "Connect", "driver", "logix", "ip", "127.0.0.1").GetBool("ok"));
+                Call(c, "ReadWrite", "w/i/offset", 0, "w/i/count", 1, "w/i/prefix", "9x", "w/i/values", new[] { 1 });
+                Thread.Sleep(500);
+            }, "-iid:{" + id + "}");
+            Assert.Contains("Tag  does not exist", output);
         }
 
         [Fact]

@@ -23,12 +23,11 @@ namespace RG.fio_allenbradley
         }
 
         /// <summary>
-        /// The chunk's tags are queued for writing before they are queued for removal; both queues
-        /// are worked off by the next Update.
+        /// The chunk's tags are queued for removal, which the next Update works off; their values
+        /// are not written back, so a stale read value cannot overwrite the controller's.
         /// </summary>
         public void RemoveChunk(ABChunkBase chunk)
         {
-            WriteTags(chunk.Tags);
             RemoveTags(chunk.Tags);
             chunks.Remove(chunk);
         }

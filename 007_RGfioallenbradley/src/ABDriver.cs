@@ -30,6 +30,11 @@ namespace RG.fio_allenbradley
                 return false;
             }
 
+            // Chunks left from a link that dropped without Disconnect hold tags of the old
+            // controller, so they are built anew.
+            readCache.Clear();
+            writeCache.Clear();
+
             switch (driver)
             {
                 case "logix":
@@ -101,7 +106,7 @@ namespace RG.fio_allenbradley
             ABChunk<T> chunk = null;
             ABChunkBase baseChunk;
 
-            if (readCache.TryGetValue(typeof(T), out baseChunk))
+            if (cache.TryGetValue(typeof(T), out baseChunk))
                 chunk = baseChunk as ABChunk<T>;
 
             if (chunk != null)

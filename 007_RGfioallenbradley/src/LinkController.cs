@@ -150,21 +150,23 @@ namespace RG.fio_allenbradley
                     AddTags(chunk.Tags);
             }
 
+            string writeError = string.Empty;
             if (tagsToWrite.Count > 0)
             {
                 lock (groupLocker)
                 {
-                    // A write that throws is ignored, and the queue is cleared either way, so a
-                    // failed write is not retried.
+                    // A failed write is reported by the return value, and the queue is cleared
+                    // either way, so it is not retried.
                     for (int i = 0; i < tagsToWrite.Count; ++i)
                     {
                         try
                         {
-                            controller.WriteTag(tagsToWrite[i]);
+                            if (controller.WriteTag(tagsToWrite[i]) != 0)
+                                writeError = GetTagErrorMessage(tagsToWrite[i]);
                         }
-                        catch
+                        catch (Exception ex)
                         {
-
+                            writeError = string.Format("Tag {0} error: {1}", tagsToWrite[i].Name, ex.Message);
                         }
                     }
                     tagsToWrite.Clear();
@@ -183,7 +185,8 @@ namespace RG.fio_allenbradley
                         group.RemoveTag(tagsToRemove[i]);
                     tagsToRemove.Clear();
 
-                    for (int i = 0; i < tagsToAdd.Count; ++i)
+                    // A network error disconnects, which ends the loop.
+                    for (int i = 0; i < tagsToAdd.Count && Connected; ++i)
                     {
                         // Only tags that can be read, and written back when they hold a value,
                         // join the group; others keep the error text in MyObject for Read to show.
@@ -200,7 +203,12 @@ namespace RG.fio_allenbradley
                 }
             }
 
-            return true;
+            if (writeError != string.Empty)
+            {
+                errorMessage = writeError;
+                return false;
+            }
+            return Connected;
         }
 
         /// <summary>

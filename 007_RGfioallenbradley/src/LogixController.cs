@@ -144,20 +144,23 @@ namespace RG.fio_allenbradley
                     AddTags(chunk.Tags);
             }
 
+            string writeError = string.Empty;
             if (tagsToWrite.Count > 0)
             {
                 lock (groupLocker)
                 {
-                    // Write failures are swallowed, and the queue is cleared either way.
+                    // A failed write is reported by the return value, and the queue is cleared
+                    // either way.
                     for (int i = 0; i < tagsToWrite.Count; ++i)
                     {
                         try
                         {
-                            controller.WriteTag(tagsToWrite[i]);
+                            if (controller.WriteTag(tagsToWrite[i]) != 0)
+                                writeError = GetTagErrorMessage(tagsToWrite[i]);
                         }
-                        catch
+                        catch (Exception ex)
                         {
-
+                            writeError = string.Format("Tag {0} error: {1}", tagsToWrite[i].Name, ex.Message);
                         }
                     }
                     tagsToWrite.Clear();
@@ -175,7 +178,8 @@ namespace RG.fio_allenbradley
                         group.RemoveTag(tagsToRemove[i]);
                     tagsToRemove.Clear();
 
-                    for (int i = 0; i < tagsToAdd.Count; ++i)
+                    // A network error disconnects, which ends the loop.
+                    for (int i = 0; i < tagsToAdd.Count && Connected; ++i)
                     {
                         // A tag that fails the check stays out of the group and keeps its error
                         // text in MyObject.
@@ -192,7 +196,12 @@ namespace RG.fio_allenbradley
                 }
             }
 
-            return true;
+            if (writeError != string.Empty)
+            {
+                errorMessage = writeError;
+                return false;
+            }
+            return Connected;
         }
 
         /// <summary>
