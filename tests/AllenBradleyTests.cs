@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Part 007: the real driver .exe under mono, called over FastRPC as the host does.</summary>
+    /// <summary>RGfioallenbradley: the real driver .exe under mono, called over FastRPC as the host does.</summary>
     public class AllenBradleyTests
     {
         const string Exe = "RGfioallenbradley.exe";

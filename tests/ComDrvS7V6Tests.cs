@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Part 002 through ComDrvS7V6 as a caller uses it, over the stand-in driver's in-memory PLC
+    /// RALSARO.ComDrvS7V6Net through ComDrvS7V6 as a caller uses it, over the stand-in driver's in-memory PLC
     /// at 127.0.0.1. The PLC is one for all handles, so each test keeps to its own DBs and areas.
     /// </summary>
     public class ComDrvS7V6Tests

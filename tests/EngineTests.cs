@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Part 003: a caller on MemoryMap.Instance, and the simulation host on the same named map.</summary>
+    /// <summary>JalriTro.Engine: a caller on MemoryMap.Instance, and the simulation host on the same named map.</summary>
     [Collection("MemoryMap")]
     public class EngineTests : IDisposable
     {

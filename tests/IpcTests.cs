@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Part 004 through MemoryMap.Instance as a caller uses it; <see cref="Host"/> plays the simulation host.</summary>
+    /// <summary>JalriTro.IPC through MemoryMap.Instance as a caller uses it; <see cref="Host"/> plays the simulation host.</summary>
     [Collection("MemoryMap")]
     public class IpcTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Part 006: the real s7plcsim_advanced.exe under mono, called as the host calls it.</summary>
+    /// <summary>s7plcsim_advanced: the real s7plcsim_advanced.exe under mono, called as the host calls it.</summary>
     public class S7PlcSimAdvancedTests
     {
         private static readonly Guid Id = new Guid("{B802542A-DC4C-4B24-A413-C3F1A18D7821}");

@@ -1,6 +1,6 @@
 // Stands in for what the vendor PLC libraries Logix and ABLink share, and for the PLC behind them:
 // a plain in-memory PLC per IP address (tag name -> value), read and written by name. Compiled
-// into 007's assembly, since both Tag classes implement the driver's ITag.
+// into RGfioallenbradley's assembly, since both Tag classes implement the driver's ITag.
 using System;
 using System.Collections.Generic;
 using System.Linq;

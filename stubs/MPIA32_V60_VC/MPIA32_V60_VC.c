@@ -1,5 +1,5 @@
 /* Stand-in for the native S7 driver DLL MPIA32_V60_VC.dll and for the PLC behind it.
- * Built by 002's project with gcc into libMPIA32_V60_VC.so, which Mono loads for
+ * Built by RALSARO.ComDrvS7V6Net's project with gcc into libMPIA32_V60_VC.so, which Mono loads for
  * [DllImport("MPIA32_V60_VC.dll")]. It exports exactly the functions ComDrvS7V6Wrapper declares,
  * cdecl: a plain Boolean is a 4-byte int, a U1 bool one byte, out parameters are pointers.
  * Every Open gives a new handle onto one plain in-memory PLC (MPI address 2): areas E, A, M, L, V,

@@ -1,4 +1,4 @@
-// Stands in for WPF's System.Windows.Media.Color and Colors: only the members 005 and 008 call.
+// Stands in for WPF's System.Windows.Media.Color and Colors: only the members JalriTro.Plugins and JalriTro.Plugins.FunctionBlocks call.
 namespace System.Windows.Media
 {
     public struct Color
