@@ -1,92 +1,43 @@
-using System;
-using System.Collections.Generic;
-
-#pragma warning disable CS1591
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
 
 namespace JalriTro.IPC
 {
-    public sealed class MemoryBit : Memory<bool>
-    {
-    }
+  public abstract class Memory : INotifyPropertyChanged
+  {
+    public const int MaxNameLength = 64;
 
-    public sealed class MemoryByte : Memory<byte>
+    public MemoryType MemoryType { get; set; }
+    public int Address { get; internal set; }
+    public string Name
     {
+      get => _name;
+      set
+      {
+        // Null becomes empty, so Name never returns null.
+        if (value == null) { value = string.Empty; }
+        if (value.Length > MaxNameLength) { value = value.Substring(0, MaxNameLength); }
+        // Compared after truncation, so a longer name with the same first 64 characters counts as
+        // unchanged and raises nothing.
+        if (string.Equals(_name, value)) { return; }
+        _name = value;
+        NameHasChanged = true;
+        NotifyPropertyChanged();
+      }
     }
+    public bool HasName => string.IsNullOrEmpty(_name) == false;
+    internal bool NameHasChanged { get; set; }
+    internal bool ValueHasChanged { get; set; }
 
-    public sealed class MemoryShort : Memory<short>
-    {
-    }
+    public abstract void Reset();
 
-    public sealed class MemoryInt : Memory<int>
-    {
-    }
-
-    public sealed class MemoryLong : Memory<long>
-    {
-    }
-
-    public sealed class MemoryFloat : Memory<float>
-    {
-    }
-
-    public sealed class MemoryDouble : Memory<double>
-    {
-    }
-
+    public event PropertyChangedEventHandler PropertyChanged;
     /// <summary>
-    /// Keeps values within the 64 characters that fit the 128-byte shared slot at 2 bytes per char.
+    /// CallerMemberName supplies the calling property's name.
     /// </summary>
-    public sealed class MemoryString : Memory<string>
-    {
-        private const int MaxValueLength = SyncStr.Sizes.Value / SyncStr.CharSize;
+    protected void NotifyPropertyChanged([CallerMemberName] string propertyName = "") => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
-        protected override string Clip(in string value) =>
-            value != null && value.Length > MaxValueLength ? value.Substring(0, MaxValueLength) : value;
-    }
-
-    public sealed class MemoryDateTime : Memory<DateTime>
-    {
-    }
-
-    public sealed class MemoryTimeSpan : Memory<TimeSpan>
-    {
-    }
-
-    public abstract class Memory<T> : Memory where T : IEquatable<T>
-    {
-        private T _value;
-
-        /// <summary>
-        /// Goes through the property setters, so a reset marks the name and value as changed if
-        /// they differed.
-        /// </summary>
-        public sealed override void Reset()
-        {
-            Name = string.Empty;
-            Value = default;
-        }
-
-        public T Value
-        {
-            get => _value;
-            set
-            {
-                // Assigning an equal value is a no-op, so no change flag is set and no
-                // notification is raised. The clipped value is compared, so an over-long string
-                // whose clipped form is the stored one is ignored too.
-                var clipped = Clip(in value);
-                if (EqualityComparer<T>.Default.Equals(_value, clipped))
-                    return;
-
-                _value = clipped;
-                ValueHasChanged = true;
-                NotifyPropertyChanged(nameof(Value));
-            }
-        }
-
-        /// <summary>
-        /// Default passes values through unchanged; types with size limits override it.
-        /// </summary>
-        protected virtual T Clip(in T value) => value;
-    }
+    private string _name = string.Empty;
+    public override string ToString() => Name;
+  }
 }
