@@ -949,9 +949,7 @@ namespace RALSARO.ComDrvS7V6_Net
                 return 0;
             }
             // The driver's int result is returned as is, with no translation to bool or Error.
-            int val = ComDrvS7V6Wrapper._MPI6_TraceFileOeffnen(handle);
-
-            return val;
+            return ComDrvS7V6Wrapper._MPI6_TraceFileOeffnen(handle);
         }
 
         /// <summary>
@@ -966,9 +964,7 @@ namespace RALSARO.ComDrvS7V6_Net
             {
                 return 0;
             }
-            int val = ComDrvS7V6Wrapper._MPI6_TraceFileSchliessen(handle);
-
-            return val;
+            return ComDrvS7V6Wrapper._MPI6_TraceFileSchliessen(handle);
         }
 
         /// <summary>
@@ -1866,7 +1862,7 @@ namespace RALSARO.ComDrvS7V6_Net
             retval = ComDrvS7V6Wrapper._MPI_A_RealFromByteBuffer(out SinglePara, ByteBuffer);
             // Widening a float to double is exact. For example, 0.1f becomes 0.100000001490116,
             // not 0.1.
-            RealValue = (Double)SinglePara;
+            RealValue = SinglePara;
             if (retval == false)
             {
                 // Conversion failures throw with code 0, because the driver gives no error code
@@ -1889,7 +1885,7 @@ namespace RALSARO.ComDrvS7V6_Net
             Single SinglePara;
             // The same rules apply as for the byte-buffer variant.
             retval = ComDrvS7V6Wrapper._MPI_A_RealFromWordBuffer(out SinglePara, WordBuffer);
-            RealValue = (Double)SinglePara;
+            RealValue = SinglePara;
             if (retval == false)
             {
                 checkThrowException(0);
@@ -1909,7 +1905,7 @@ namespace RALSARO.ComDrvS7V6_Net
             short ShortPara;
             retval = ComDrvS7V6Wrapper._MPI_A_IntFromByteBuffer(out ShortPara, ByteBuffer);
             // Widening short to int keeps the sign. For example, -2 stays -2.
-            IntValue = (int)ShortPara;
+            IntValue = ShortPara;
             if (retval == false)
             {
                 checkThrowException(0);
@@ -1928,7 +1924,7 @@ namespace RALSARO.ComDrvS7V6_Net
             bool retval;
             short ShortPara;
             retval = ComDrvS7V6Wrapper._MPI_A_IntFromWordBuffer(out ShortPara, WordBuffer);
-            IntValue = (int)ShortPara;
+            IntValue = ShortPara;
             if (retval == false)
             {
                 checkThrowException(0);
@@ -2020,15 +2016,15 @@ namespace RALSARO.ComDrvS7V6_Net
         /// From ByteBuffer to int (DINT conversions)
         /// </summary>
         /// <param name="DIntValue"></param>
-        /// <param name="ByteBuffer"></param>
+        /// <param name="WordBuffer"></param>
         /// <returns></returns>
         public bool MPI6_DIntToWordBuffer(int DIntValue, out UInt16[] WordBuffer)
         {
             bool retval;
-            // The output array is always 65535 words, even though the name says byte buffer.
-            UInt16[] _ByteBuffer = new UInt16[65535];
-            retval = ComDrvS7V6Wrapper._MPI_A_DIntToWordBuffer(DIntValue, _ByteBuffer);
-            WordBuffer = _ByteBuffer;
+            // The output array is always 65535 words. Only the leading words hold the value.
+            UInt16[] _WordBuffer = new UInt16[65535];
+            retval = ComDrvS7V6Wrapper._MPI_A_DIntToWordBuffer(DIntValue, _WordBuffer);
+            WordBuffer = _WordBuffer;
             if (retval == false)
             {
                 checkThrowException(0);
@@ -3124,7 +3120,7 @@ namespace RALSARO.ComDrvS7V6_Net
 
         /// <summary>
         /// The function downloads one or several blocks into the PLC, depending on the parameter (Number of blocks).<br/>
-        /// The offline path must be set unefore_EXT_GetBlocksInPlcoking the function and the TargetFilesystem is defined as FS_EXTERNAL_FILESYSTEM.<br/>
+        /// The offline path must be set before invoking the function and the TargetFilesystem is defined as FS_EXTERNAL_FILESYSTEM.<br/>
         /// </summary>
         /// <param name="WldFileWithPath">Name des WLD-File mit kompletten Pfad</param>
         /// <param name="BlockTypeArray">

@@ -25,7 +25,6 @@ namespace Tests
 
         private static string TempFile() => Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".wld");
 
-        // J2.1
         [Fact]
         public void Activation_IsRefused_AndSkippedForEmptyValues()
         {
@@ -43,7 +42,6 @@ namespace Tests
             Assert.Throws<ComDrvS7Exception>(() => new ComDrvS7V6("SERIAL-1", true, true));
         }
 
-        // J2.2
         [Fact]
         public void EachOpenFamily_OpensOnce_AndCloses()
         {
@@ -92,7 +90,6 @@ namespace Tests
                     Assert.Throws<ComDrvS7Exception>(() => english.MPI6_OpenTcpIp(Ip, 0, out _)).Message);
         }
 
-        // J2.3
         [Fact]
         public void Connects_Directly_Routed_AndSerially_WithDelay()
         {
@@ -112,7 +109,6 @@ namespace Tests
             }
         }
 
-        // J2.4
         [Fact]
         public void ReadsBytesWordsDwordsTimersAndCounters()
         {
@@ -134,7 +130,6 @@ namespace Tests
             }
         }
 
-        // J2.5
         [Fact]
         public void WritesBitsWordsAndDwords_HighByteFirst()
         {
@@ -152,7 +147,6 @@ namespace Tests
             }
         }
 
-        // J2.6
         [Fact]
         public void MixedWriteAndRead_BothForms()
         {
@@ -172,7 +166,6 @@ namespace Tests
             }
         }
 
-        // J2.7
         [Fact]
         public void TellsAboutThePlc()
         {
@@ -201,7 +194,6 @@ namespace Tests
             }
         }
 
-        // J2.8
         [Fact]
         public void DataBlocks_AndBlocks_WldFiles_BackupAndRestore()
         {
@@ -256,7 +248,6 @@ namespace Tests
             foreach (var file in new[] { one, all, backup }) File.Delete(file);
         }
 
-        // J2.9
         [Fact]
         public void StopsAndRestarts_AndCopiesRamToRom()
         {
@@ -280,7 +271,6 @@ namespace Tests
             }
         }
 
-        // J2.10
         [Fact]
         public void WritesAndReadsTheClock()
         {
@@ -295,7 +285,6 @@ namespace Tests
             }
         }
 
-        // J2.11
         [Fact]
         public void NeedsNoPassword_AndTakesOne()
         {
@@ -308,7 +297,6 @@ namespace Tests
             }
         }
 
-        // J2.12
         [Fact]
         public void ConvertsInS7Order_AndBcd()
         {
@@ -343,7 +331,6 @@ namespace Tests
             }
         }
 
-        // J2.13
         [Fact]
         public void GivesErrorTexts_AndThrowsThemInExceptionMode()
         {
@@ -367,7 +354,6 @@ namespace Tests
             }
         }
 
-        // J2.14
         [Fact]
         public void OpensAndClosesTheTraceFile()
         {

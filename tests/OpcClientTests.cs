@@ -21,7 +21,7 @@ namespace Tests
             finally { channel.ShutdownAsync().Wait(); server.ShutdownAsync().Wait(); }
         }
 
-        [Fact] // J9.1
+        [Fact]
         public void FiveCallsReachTheHost()
         {
             var host = new OpcHost(
@@ -49,14 +49,14 @@ namespace Tests
             });
         }
 
-        [Fact] // J9.2
+        [Fact]
         public void MethodLeftToTheBaseClassIsUnimplemented()
         {
             Serve(new NothingImplemented(), client =>
                 Assert.Equal(StatusCode.Unimplemented, Assert.Throws<RpcException>(() => client.Browse(new ItemFilter())).StatusCode));
         }
 
-        [Fact] // J9.3
+        [Fact]
         public void ItemValueHoldsOneCaseAndRoundTrips()
         {
             foreach (var value in new[] { new ItemValue { Bool = false }, new ItemValue { Int = -3 }, new ItemValue { Float = 2.5f } })
