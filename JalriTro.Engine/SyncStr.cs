@@ -29,36 +29,36 @@ namespace JalriTro.Engine
         {
             // The length byte counts bytes, not characters, and is capped at the 128-byte value
             // area.
-            byte length = Math.Min((byte)128, Unsafe.Read<byte>(ptr));
+            byte length = Math.Min((byte)Sizes.Value, Unsafe.Read<byte>(ptr));
 
             // A zero length yields null rather than an empty string, so an unnamed remote slot
             // reads as null.
             if (length == 0)
                 return null;
 
-            ulong remoteHash = Unsafe.Read<ulong>(ptr + 1);
+            ulong remoteHash = Unsafe.Read<ulong>(ptr + Offsets.Hash);
 
             // Equal hashes reuse the current string and avoid decoding and allocating on every
             // pass.
             if (remoteHash == StableHash(currentValue))
                 return currentValue;
 
-            return Encoding.Unicode.GetString(ptr + 9, length);
+            return Encoding.Unicode.GetString(ptr + Offsets.Value, length);
         }
 
         public static unsafe void Write(byte* ptr, string value)
         {
             // Names longer than 64 UTF-16 characters are cut to 128 bytes; for example 70
             // characters give 140 bytes, stored as 128, so 64 characters survive.
-            byte length = value == null ? (byte)0 : (byte)Math.Min(128, Encoding.Unicode.GetByteCount(value));
+            byte length = value == null ? (byte)0 : (byte)Math.Min(Sizes.Value, Encoding.Unicode.GetByteCount(value));
 
             Unsafe.Write<byte>(ptr, length);
 
-            Unsafe.Write<ulong>(ptr + 1, StableHash(value));
+            Unsafe.Write<ulong>(ptr + Offsets.Hash, StableHash(value));
 
             if (length > 0)
                 fixed (char* cPtr = value)
-                    Encoding.Unicode.GetBytes(cPtr, length / CharSize, ptr + 9, length);
+                    Encoding.Unicode.GetBytes(cPtr, length / CharSize, ptr + Offsets.Value, length);
         }
 
         private static ulong StableHash(string value)

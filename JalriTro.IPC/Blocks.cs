@@ -389,14 +389,14 @@ namespace JalriTro.IPC
             // Null and empty both hash to 0.
             if (string.IsNullOrEmpty(value)) return default;
 
-            const ulong a = 3074457345618258791ul;
-            const ulong b = 3074457345618258799ul;
+            const ulong seed = 3074457345618258791ul;
+            const ulong multiplier = 3074457345618258799ul;
 
-            var hash = a;
+            var hash = seed;
             for (var i = 0; i < value.Length; i++)
             {
                 hash += value[i];
-                hash *= b;
+                hash *= multiplier;
             }
 
             return hash;

@@ -341,92 +341,92 @@ namespace JalriTro.IPC
         }
 
         /// <summary>
-        /// The literal index on each call is the block's position in the Create list. It must
+        /// The index constant on each call is the block's position in the Create list. It must
         /// change if that list is reordered.
         /// </summary>
         public MemoryBit[] GetBitMemories(MemoryType type) =>
-            GetMemories<BlockBit, MemoryBit, bool>(type, 0);
+            GetMemories<BlockBit, MemoryBit, bool>(type, BitIndex);
         public MemoryByte[] GetByteMemories(MemoryType type) =>
-            GetMemories<BlockByte, MemoryByte, byte>(type, 1);
+            GetMemories<BlockByte, MemoryByte, byte>(type, ByteIndex);
         public MemoryShort[] GetShortMemories(MemoryType type) =>
-            GetMemories<BlockShort, MemoryShort, short>(type, 2);
+            GetMemories<BlockShort, MemoryShort, short>(type, ShortIndex);
         public MemoryInt[] GetIntMemories(MemoryType type) =>
-            GetMemories<BlockInt, MemoryInt, int>(type, 3);
+            GetMemories<BlockInt, MemoryInt, int>(type, IntIndex);
         public MemoryLong[] GetLongMemories(MemoryType type) =>
-            GetMemories<BlockLong, MemoryLong, long>(type, 4);
+            GetMemories<BlockLong, MemoryLong, long>(type, LongIndex);
         public MemoryFloat[] GetFloatMemories(MemoryType type) =>
-            GetMemories<BlockFloat, MemoryFloat, float>(type, 5);
+            GetMemories<BlockFloat, MemoryFloat, float>(type, FloatIndex);
         public MemoryDouble[] GetDoubleMemories(MemoryType type) =>
-            GetMemories<BlockDouble, MemoryDouble, double>(type, 6);
+            GetMemories<BlockDouble, MemoryDouble, double>(type, DoubleIndex);
         public MemoryString[] GetStringMemories(MemoryType type) =>
-            GetMemories<BlockString, MemoryString, string>(type, 7);
+            GetMemories<BlockString, MemoryString, string>(type, StringIndex);
         public MemoryDateTime[] GetDateTimeMemories(MemoryType type) =>
-            GetMemories<BlockDateTime, MemoryDateTime, DateTime>(type, 8);
+            GetMemories<BlockDateTime, MemoryDateTime, DateTime>(type, DateTimeIndex);
         public MemoryTimeSpan[] GetTimeSpanMemories(MemoryType type) =>
-            GetMemories<BlockTimeSpan, MemoryTimeSpan, TimeSpan>(type, 9);
+            GetMemories<BlockTimeSpan, MemoryTimeSpan, TimeSpan>(type, TimeSpanIndex);
 
         public MemoryBit GetBit(int address, MemoryType type) =>
-            GetMemory<BlockBit, MemoryBit, bool>(address, type, 0);
+            GetMemory<BlockBit, MemoryBit, bool>(address, type, BitIndex);
         public MemoryByte GetByte(int address, MemoryType type) =>
-            GetMemory<BlockByte, MemoryByte, byte>(address, type, 1);
+            GetMemory<BlockByte, MemoryByte, byte>(address, type, ByteIndex);
         public MemoryShort GetShort(int address, MemoryType type) =>
-            GetMemory<BlockShort, MemoryShort, short>(address, type, 2);
+            GetMemory<BlockShort, MemoryShort, short>(address, type, ShortIndex);
         public MemoryInt GetInt(int address, MemoryType type) =>
-            GetMemory<BlockInt, MemoryInt, int>(address, type, 3);
+            GetMemory<BlockInt, MemoryInt, int>(address, type, IntIndex);
         public MemoryLong GetLong(int address, MemoryType type) =>
-            GetMemory<BlockLong, MemoryLong, long>(address, type, 4);
+            GetMemory<BlockLong, MemoryLong, long>(address, type, LongIndex);
         public MemoryFloat GetFloat(int address, MemoryType type) =>
-            GetMemory<BlockFloat, MemoryFloat, float>(address, type, 5);
+            GetMemory<BlockFloat, MemoryFloat, float>(address, type, FloatIndex);
         public MemoryDouble GetDouble(int address, MemoryType type) =>
-            GetMemory<BlockDouble, MemoryDouble, double>(address, type, 6);
+            GetMemory<BlockDouble, MemoryDouble, double>(address, type, DoubleIndex);
         public MemoryString GetString(int address, MemoryType type) =>
-            GetMemory<BlockString, MemoryString, string>(address, type, 7);
+            GetMemory<BlockString, MemoryString, string>(address, type, StringIndex);
         public MemoryDateTime GetDateTime(int address, MemoryType type) =>
-            GetMemory<BlockDateTime, MemoryDateTime, DateTime>(address, type, 8);
+            GetMemory<BlockDateTime, MemoryDateTime, DateTime>(address, type, DateTimeIndex);
         public MemoryTimeSpan GetTimeSpan(int address, MemoryType type) =>
-            GetMemory<BlockTimeSpan, MemoryTimeSpan, TimeSpan>(address, type, 9);
+            GetMemory<BlockTimeSpan, MemoryTimeSpan, TimeSpan>(address, type, TimeSpanIndex);
 
         public MemoryBit GetBit(string name, MemoryType type) =>
-            GetMemory<BlockBit, MemoryBit, bool>(name, type, 0);
+            GetMemory<BlockBit, MemoryBit, bool>(name, type, BitIndex);
         public MemoryByte GetByte(string name, MemoryType type) =>
-            GetMemory<BlockByte, MemoryByte, byte>(name, type, 1);
+            GetMemory<BlockByte, MemoryByte, byte>(name, type, ByteIndex);
         public MemoryShort GetShort(string name, MemoryType type) =>
-            GetMemory<BlockShort, MemoryShort, short>(name, type, 2);
+            GetMemory<BlockShort, MemoryShort, short>(name, type, ShortIndex);
         public MemoryInt GetInt(string name, MemoryType type) =>
-            GetMemory<BlockInt, MemoryInt, int>(name, type, 3);
+            GetMemory<BlockInt, MemoryInt, int>(name, type, IntIndex);
         public MemoryLong GetLong(string name, MemoryType type) =>
-            GetMemory<BlockLong, MemoryLong, long>(name, type, 4);
+            GetMemory<BlockLong, MemoryLong, long>(name, type, LongIndex);
         public MemoryFloat GetFloat(string name, MemoryType type) =>
-            GetMemory<BlockFloat, MemoryFloat, float>(name, type, 5);
+            GetMemory<BlockFloat, MemoryFloat, float>(name, type, FloatIndex);
         public MemoryDouble GetDouble(string name, MemoryType type) =>
-            GetMemory<BlockDouble, MemoryDouble, double>(name, type, 6);
+            GetMemory<BlockDouble, MemoryDouble, double>(name, type, DoubleIndex);
         public MemoryString GetString(string name, MemoryType type) =>
-            GetMemory<BlockString, MemoryString, string>(name, type, 7);
+            GetMemory<BlockString, MemoryString, string>(name, type, StringIndex);
         public Memory<DateTime> GetDateTime(string name, MemoryType type) =>
-            GetMemory<BlockDateTime, MemoryDateTime, DateTime>(name, type, 8);
+            GetMemory<BlockDateTime, MemoryDateTime, DateTime>(name, type, DateTimeIndex);
         public Memory<TimeSpan> GetTimeSpan(string name, MemoryType type) =>
-            GetMemory<BlockTimeSpan, MemoryTimeSpan, TimeSpan>(name, type, 9);
+            GetMemory<BlockTimeSpan, MemoryTimeSpan, TimeSpan>(name, type, TimeSpanIndex);
 
         public MemoryBit GetBit(MemoryType type) =>
-            GetFreeMemory<BlockBit, MemoryBit, bool>(type, 0);
+            GetFreeMemory<BlockBit, MemoryBit, bool>(type, BitIndex);
         public MemoryByte GetByte(MemoryType type) =>
-            GetFreeMemory<BlockByte, MemoryByte, byte>(type, 1);
+            GetFreeMemory<BlockByte, MemoryByte, byte>(type, ByteIndex);
         public MemoryShort GetShort(MemoryType type) =>
-            GetFreeMemory<BlockShort, MemoryShort, short>(type, 2);
+            GetFreeMemory<BlockShort, MemoryShort, short>(type, ShortIndex);
         public MemoryInt GetInt(MemoryType type) =>
-            GetFreeMemory<BlockInt, MemoryInt, int>(type, 3);
+            GetFreeMemory<BlockInt, MemoryInt, int>(type, IntIndex);
         public MemoryLong GetLong(MemoryType type) =>
-            GetFreeMemory<BlockLong, MemoryLong, long>(type, 4);
+            GetFreeMemory<BlockLong, MemoryLong, long>(type, LongIndex);
         public MemoryFloat GetFloat(MemoryType type) =>
-            GetFreeMemory<BlockFloat, MemoryFloat, float>(type, 5);
+            GetFreeMemory<BlockFloat, MemoryFloat, float>(type, FloatIndex);
         public MemoryDouble GetDouble(MemoryType type) =>
-            GetFreeMemory<BlockDouble, MemoryDouble, double>(type, 6);
+            GetFreeMemory<BlockDouble, MemoryDouble, double>(type, DoubleIndex);
         public MemoryString GetString(MemoryType type) =>
-            GetFreeMemory<BlockString, MemoryString, string>(type, 7);
+            GetFreeMemory<BlockString, MemoryString, string>(type, StringIndex);
         public MemoryDateTime GetDateTime(MemoryType type) =>
-            GetFreeMemory<BlockDateTime, MemoryDateTime, DateTime>(type, 8);
+            GetFreeMemory<BlockDateTime, MemoryDateTime, DateTime>(type, DateTimeIndex);
         public MemoryTimeSpan GetTimeSpan(MemoryType type) =>
-            GetFreeMemory<BlockTimeSpan, MemoryTimeSpan, TimeSpan>(type, 9);
+            GetFreeMemory<BlockTimeSpan, MemoryTimeSpan, TimeSpan>(type, TimeSpanIndex);
 
         #endregion
 

@@ -84,7 +84,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J3_1_NamedMemoriesArePublishedPulledInAndCleared()
+        public void NamedMemoriesArePublishedPulledInAndCleared()
         {
             MemoryBit bit = Map.GetBit(MemoryType.Input);
             MemoryInt count = Map.GetInt(7, MemoryType.Output);
@@ -117,7 +117,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J3_2_EventsFireOncePerAreaForWhatTheHostWrote()
+        public void EventsFireOncePerAreaForWhatTheHostWrote()
         {
             HostWriteName(Slot(MemoryType.Input, Bit, 2), "Alarm");
             _host.Write(Slot(MemoryType.Input, Bit, 2) + Header, (byte)1);
@@ -135,7 +135,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J3_3_NamesWriteOnlyPublishesNamesButReadsOnlyValues()
+        public void NamesWriteOnlyPublishesNamesButReadsOnlyValues()
         {
             Map.NamesWriteOnly = true;
             MemoryInt speed = Map.GetInt(MemoryType.Input);

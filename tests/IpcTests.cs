@@ -35,7 +35,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J4_1_CallerPublishesOutputsAndPullsInputsByNameAndAddress()
+        public void CallerPublishesOutputsAndPullsInputsByNameAndAddress()
         {
             var speed = Map.GetDouble(MemoryType.Output);
             speed.Name = "Speed";
@@ -52,7 +52,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J4_2_HostChangesReachEveryHandlerOfTheirAreaOnly()
+        public void HostChangesReachEveryHandlerOfTheirAreaOnly()
         {
             var calls = new List<string>();
             MemoriesChangedEventHandler a = (s, e) => calls.Add("A " + string.Join(",", e.MemoriesInt.Select(m => m.Name + "=" + m.Value)));
@@ -77,7 +77,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J4_3_StringsAreCutTo64AndCarriedThroughTheSlot()
+        public void StringsAreCutTo64AndCarriedThroughTheSlot()
         {
             var text = new string('x', 60) + "0123456789";
             var label = Map.GetString(MemoryType.Output);
