@@ -104,8 +104,7 @@ namespace JalriTro.Plugins.FunctionBlocks
             }
 
             // Setting output
-            double outtemp = (kp * error + iTerm + kd * dIn);
-            outSocket.Value = Clamp(outtemp, minOut, maxOut);
+            outSocket.Value = Clamp(kp * error + iTerm + kd * dIn, minOut, maxOut);
         }
 
         private double Clamp(double value, double min, double max)

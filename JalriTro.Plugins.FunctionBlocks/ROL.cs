@@ -38,10 +38,10 @@ namespace JalriTro.Plugins.FunctionBlocks
         {
             long inputValue;
             int rotations = 0;
-            var base3 = baseId.Value;
+            var size = baseId.Value;
             // Any SIZE other than 8, 16, 32 or 64, including an unlinked 0, falls back to 32 bits
             // as the label says.
-            switch (base3)
+            switch (size)
             {
                 case 8 : 
                 case 16 : 
@@ -49,7 +49,7 @@ namespace JalriTro.Plugins.FunctionBlocks
                 case 64 : break;
                 default:
                     {
-                        base3 = 32;
+                        size = 32;
                         break;
                     }
             }
@@ -57,7 +57,7 @@ namespace JalriTro.Plugins.FunctionBlocks
             {
                 if (rotationsLeft.Value >= 0)
                 {
-                    if (base3 == 8)
+                    if (size == 8)
                     {
                         // Convert.ToInt32 rounds to nearest even and throws OverflowException
                         // outside the int range; the catch turns that into the error state. The
@@ -81,14 +81,14 @@ namespace JalriTro.Plugins.FunctionBlocks
                     }
                     else
                     {
-                        if (base3 == 16)
+                        if (size == 16)
                         {
                             rotations = System.Convert.ToInt32(rotationsLeft.Value) % 16;
                             inputValue = System.Convert.ToInt16(input.Value);
                             output.Value = (short) ((inputValue << rotations) | ((inputValue & 0xFFFF) >> (16 - rotations)));
                             logEnabled = true;
                         }
-                        else if (base3 == 32)
+                        else if (size == 32)
                         {
                             rotations = System.Convert.ToInt32(rotationsLeft.Value) % 32;
                             inputValue = System.Convert.ToInt32(input.Value);
@@ -98,11 +98,11 @@ namespace JalriTro.Plugins.FunctionBlocks
                             output.Value = (int) ((inputValue << rotations) | ((inputValue & 0xFFFFFFFF) >> (32 - rotations)));
                             logEnabled = true;
                         }
-                        else if (base3 == 64)
+                        else if (size == 64)
                         {
                             rotations = System.Convert.ToInt32(rotationsLeft.Value) % 64;
                             inputValue = System.Convert.ToInt64(input.Value);
-                            output.Value = (long) ((inputValue << rotations) | (long) ((ulong) inputValue >> (64 - rotations)));
+                            output.Value = (inputValue << rotations) | (long) ((ulong) inputValue >> (64 - rotations));
                             logEnabled = true;
                         }
                         else

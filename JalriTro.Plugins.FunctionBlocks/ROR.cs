@@ -38,10 +38,10 @@ namespace JalriTro.Plugins.FunctionBlocks
         {
             long inputValue;
             int rotations = 0;
-            var base3 = baseId.Value;
+            var size = baseId.Value;
             // Any SIZE other than 8, 16, 32 or 64, including an unlinked 0, falls back to the
             // default of 32 bits.
-            switch (base3)
+            switch (size)
             {
                 case 8 : 
                 case 16 : 
@@ -49,7 +49,7 @@ namespace JalriTro.Plugins.FunctionBlocks
                 case 64 : break;
                 default:
                     {
-                        base3 = 32;
+                        size = 32;
                         break;
                     }
             }
@@ -60,7 +60,7 @@ namespace JalriTro.Plugins.FunctionBlocks
                 // of zero and above are reduced modulo the width.
                 if (rotationsRight.Value >= 0)
                 {
-                    if (base3 == 8)
+                    if (size == 8)
                     {
                         rotations = System.Convert.ToInt32(rotationsRight.Value) % 8;
                         // Negative inputs go through SByte and the rest through Byte, so -128..255
@@ -81,14 +81,14 @@ namespace JalriTro.Plugins.FunctionBlocks
                     }
                     else
                     {
-                        if (base3 == 16)
+                        if (size == 16)
                         {
                             rotations = System.Convert.ToInt32(rotationsRight.Value) % 16;
                             inputValue = System.Convert.ToInt16(input.Value);
                             output.Value = (short) (((inputValue & 0xFFFF) >> rotations) | (inputValue << (16 - rotations)));
                             logEnabled = true;
                         }
-                        else if (base3 == 32)
+                        else if (size == 32)
                         {
                             rotations = System.Convert.ToInt32(rotationsRight.Value) % 32;
                             inputValue = System.Convert.ToInt32(input.Value);
@@ -97,11 +97,11 @@ namespace JalriTro.Plugins.FunctionBlocks
                             output.Value = (int) (((inputValue & 0xFFFFFFFF) >> rotations) | (inputValue << (32 - rotations)));
                             logEnabled = true;
                         }
-                        else if (base3 == 64)
+                        else if (size == 64)
                         {
                             rotations = System.Convert.ToInt32(rotationsRight.Value) % 64;
                             inputValue = System.Convert.ToInt64(input.Value);
-                            output.Value = (long) ((long) ((ulong) inputValue >> rotations) | (inputValue << (64 - rotations)));
+                            output.Value = (long) ((ulong) inputValue >> rotations) | (inputValue << (64 - rotations));
                             logEnabled = true;
                         }
                         else

@@ -36,9 +36,9 @@ namespace JalriTro.Plugins.FunctionBlocks
             // failures is logged.
             long inputValue, aux;
             int shifts = 0;
-            var base3 = baseId.Value;
+            var size = baseId.Value;
             // Any SIZE other than 8, 16, 32 or 64 falls back to 32 bits.
-            switch (base3)
+            switch (size)
             {
                 case 8 : 
                 case 16 : 
@@ -46,7 +46,7 @@ namespace JalriTro.Plugins.FunctionBlocks
                 case 64 : break;
                 default:
                     {
-                        base3 = 32;
+                        size = 32;
                         break;
                     }
             }
@@ -61,13 +61,13 @@ namespace JalriTro.Plugins.FunctionBlocks
                 shifts = System.Convert.ToInt32(shiftsLeft.Value);
                 // A count of the width or more shifts every bit out, so OUT is 0. This also avoids
                 // C# masking the shift count.
-                if (shifts >= base3)
+                if (shifts >= size)
                 {
                     output.Value =  0 ;
                     logEnabled = true;
                     return;
                 }
-                switch(base3)
+                switch(size)
                 {
                     case 8 :
                         // -128..255 are accepted at 8 bits. The sbyte cast below makes 200 and -56

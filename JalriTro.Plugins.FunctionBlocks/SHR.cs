@@ -34,8 +34,8 @@ namespace JalriTro.Plugins.FunctionBlocks
         {
             int shifts = 0;
             // Any SIZE other than 8, 16, 32 or 64 falls back to 32 bits.
-            var base3 = baseId.Value;
-            switch (base3)
+            var size = baseId.Value;
+            switch (size)
             {
                 case 8 : 
                 case 16 : 
@@ -43,7 +43,7 @@ namespace JalriTro.Plugins.FunctionBlocks
                 case 64 : break;
                 default:
                     {
-                        base3 = 32;
+                        size = 32;
                         break;
                     }
             }
@@ -57,7 +57,7 @@ namespace JalriTro.Plugins.FunctionBlocks
                 shifts = System.Convert.ToInt32(shiftsRight.Value);
                 // A count of the width or more gives 0, even for negative input, rather than
                 // sign-filling.
-                if (shifts >= base3)
+                if (shifts >= size)
                 {
                     output.Value = 0;
                     logEnabled = true;
@@ -65,7 +65,7 @@ namespace JalriTro.Plugins.FunctionBlocks
                 }
                 // The mask is 2^width - 1, for example 255 for 8 bits. Input is truncated toward
                 // zero by the long cast, not rounded, unlike the other shift blocks.
-                var mask = (long) (ulong.MaxValue >> (64 - base3));
+                var mask = (long) (ulong.MaxValue >> (64 - size));
                 long aux = ((long) input.Value) >> shifts;
                 // For -8 shifted by 1 at 8 bits, aux = -4 and OR with ~255 keeps -4.
                 output.Value = aux >= 0 ? (aux & mask) : (aux | ~mask);

@@ -53,7 +53,6 @@ namespace Tests
     {
         private static double Run(string name, params object[] inputs) => Convert.ToDouble(new BlockHost(name).Out(inputs));
 
-        // J8.1
         [Theory]
         [InlineData("ADD2", 5.5, 2, 3.5)]
         [InlineData("ADD3", 6, 1, 2, 3)]
@@ -63,7 +62,6 @@ namespace Tests
         [InlineData("DIV", double.PositiveInfinity, 1, 0)]
         public void Arithmetic(string name, double expected, params object[] inputs) => Assert.Equal(expected, Run(name, inputs));
 
-        // J8.2
         [Theory]
         [InlineData("ABS", 2.5, -2.5)]
         [InlineData("SQRT", 3, 9)]
@@ -101,7 +99,7 @@ namespace Tests
         [Fact]
         public void Sign_of_NaN_throws() => Assert.Throws<ArithmeticException>(() => Run("SIGN", double.NaN));
 
-        // J8.3: true while both inputs are linked, false once IN2 is unlinked (its socket keeps the value).
+        // true while both inputs are linked, false once IN2 is unlinked (its socket keeps the value).
         [Theory]
         [InlineData("=", 2, 2)]
         [InlineData("≠", 1, 2)]
@@ -123,7 +121,6 @@ namespace Tests
         [InlineData("≠", 2, 2)]
         public void Comparison_false_when_rule_fails(string name, double in1, double in2) => Assert.False((bool)new BlockHost(name).Out(in1, in2));
 
-        // J8.4
         [Theory]
         [InlineData("AND2", "11 10", "10")]
         [InlineData("AND4", "1-1- 1-0- ----", "101")]
@@ -134,7 +131,7 @@ namespace Tests
         [InlineData("NOT", "0 1", "10")]
         public void Logic(string name, string cycles, string expected) => Assert.Equal(expected, new BlockHost(name).Bits(cycles));
 
-        // J8.5: IN, count, SIZE.
+        // IN, count, SIZE.
         [Theory]
         [InlineData("ROL", 3, -127, 1, 8)]
         [InlineData("ROL", 3, 129, 9, 8)]
@@ -176,7 +173,6 @@ namespace Tests
             Assert.Equal(2, host.Logs.Count);
         }
 
-        // J8.6
         [Theory]
         [InlineData("RTRIG", "1 1 0 1", "1001")]
         [InlineData("FTRIG", "1 0 0 1 0", "01001")]
@@ -186,7 +182,7 @@ namespace Tests
         [InlineData("JK", "1-100 0-000 1-100 1-000", "1101")]
         public void Edges_and_bistables(string name, string cycles, string expected) => Assert.Equal(expected, new BlockHost(name).Bits(cycles));
 
-        // J8.7: IN, PT; outputs Q, ET.
+        // IN, PT; outputs Q, ET.
         [Fact]
         public void Ton_counts_scaled_time_from_the_rise_and_clears_a_cycle_after_the_drop()
         {
@@ -203,7 +199,7 @@ namespace Tests
             Assert.Equal(new[] { "True 0", "True 200", "True 0", "True 200", "False 250", "False 250" }, seen);
         }
 
-        // J8.8: bit inputs per cycle, then PV; outputs per cycle ("Q CV" or "QU QD CV").
+        // bit inputs per cycle, then PV; outputs per cycle ("Q CV" or "QU QD CV").
         private static string Count(string name, double pv, string cycles)
         {
             var host = new BlockHost(name);
@@ -217,7 +213,7 @@ namespace Tests
         [InlineData("CTUD", 2, "1000 0000 1000 0000 1000 0100 0000 0100 1010 0011", "0 0 1,0 0 1,1 0 2,1 0 2,1 0 2,0 0 1,0 0 1,0 1 0,0 1 0,1 0 2")]
         public void Counters(string name, double pv, string cycles, string expected) => Assert.Equal(expected, Count(name, pv, cycles));
 
-        // J8.9: PV, SP, KP, KI, KD, CV HIGH, CV LOW; 1000 ms cycles.
+        // PV, SP, KP, KI, KD, CV HIGH, CV LOW; 1000 ms cycles.
         [Fact]
         public void Pid_uses_defaults_when_unlinked_and_linked_gains_and_limits_otherwise()
         {
@@ -239,7 +235,6 @@ namespace Tests
             Assert.Equal(1.0, pid.Out(0, 1, 1, 0));
         }
 
-        // J8.10
         [Fact]
         public void Datetime_to_numerical_splits_the_parts() =>
             Assert.Equal(new object[] { 2024, 3, 5, 14, 5, 30, 65, 2, new TimeSpan(0, 14, 5, 30, 250) },

@@ -23,7 +23,6 @@ namespace Tests
             public override void Reset() { }
         }
 
-        // J5.1
         [Fact]
         public void Sockets_keep_creation_order_per_side_with_white_as_default_label_colour()
         {
