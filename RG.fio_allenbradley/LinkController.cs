@@ -218,44 +218,44 @@ namespace RG.fio_allenbradley
         private bool TagExists(ABLink.Tag tag, out string errorMessage)
         {
             errorMessage = string.Empty;
-            bool success1, success2;
+            bool readSuccess, writeSuccess;
 
             try
             {
                 if (tag.Name == null || tag.Name == string.Empty)
                     throw new Exception("Name invalid");
 
-                success1 = (controller.ReadTag(tag) == 0);
-                if (!success1)
+                readSuccess = (controller.ReadTag(tag) == 0);
+                if (!readSuccess)
                     errorMessage = GetTagErrorMessage(tag);
             }
             catch (Exception ex)
             {
-                success1 = false;
+                readSuccess = false;
                 // The innermost exception is used because it holds the library's own message.
                 while (ex.InnerException != null)
                     ex = ex.InnerException;
                 errorMessage = string.Format("Tag {0} error: {1}", tag.Name, ex.Message);
             }
 
-            if (!success1 || tag.Value == null)
-                return success1;
+            if (!readSuccess || tag.Value == null)
+                return readSuccess;
 
             try
             {
-                success2 = (controller.WriteTag(tag) == 0);
-                if (!success2)
+                writeSuccess = (controller.WriteTag(tag) == 0);
+                if (!writeSuccess)
                     errorMessage = GetTagErrorMessage(tag);
             }
             catch (Exception ex)
             {
-                success2 = false;
+                writeSuccess = false;
                 while (ex.InnerException != null)
                     ex = ex.InnerException;
                 errorMessage = string.Format("Tag {0} error: {1}", tag.Name, ex.Message);
             }
 
-            return success1 && success2;
+            return readSuccess && writeSuccess;
         }
 
         private bool CheckNetworkError(int errorCode, out string errorString)
@@ -294,8 +294,8 @@ namespace RG.fio_allenbradley
             // connected is cleared before Disconnect so the state stays false even if that call
             // fails and resets the controller.
             connected = false;
-            string removeMessage = string.Empty;
-            Disconnect(out removeMessage);
+            string disconnectError = string.Empty;
+            Disconnect(out disconnectError);
             return true;
         }
 

@@ -211,43 +211,43 @@ namespace RG.fio_allenbradley
         private bool TagExists(Logix.Tag tag, out string errorMessage)
         {
             errorMessage = string.Empty;
-            bool success1, success2;
+            bool readSuccess, writeSuccess;
 
             try
             {
                 if (tag.Name == null || tag.Name == string.Empty)
                     throw new Exception("Invalid name");
 
-                success1 = (controller.ReadTag(tag) == 0);
-                if (!success1)
+                readSuccess = (controller.ReadTag(tag) == 0);
+                if (!readSuccess)
                     errorMessage = GetTagErrorMessage(tag);
             }
             catch (Exception ex)
             {
-                success1 = false;
+                readSuccess = false;
                 while (ex.InnerException != null)
                     ex = ex.InnerException;
                 errorMessage = string.Format("Tag {0} error: {1}", tag.Name, ex.Message);
             }
 
-            if (!success1 || tag.Value == null)
-                return success1;
+            if (!readSuccess || tag.Value == null)
+                return readSuccess;
 
             try
             {
-                success2 = (controller.WriteTag(tag) == 0);
-                if (!success2)
+                writeSuccess = (controller.WriteTag(tag) == 0);
+                if (!writeSuccess)
                     errorMessage = GetTagErrorMessage(tag);
             }
             catch (Exception ex)
             {
-                success2 = false;
+                writeSuccess = false;
                 while (ex.InnerException != null)
                     ex = ex.InnerException;
                 errorMessage = string.Format("Tag {0} error: {1}", tag.Name, ex.Message);
             }
 
-            return success1 && success2;
+            return readSuccess && writeSuccess;
         }
 
         private bool CheckNetworkError(int errorCode, out string errorString)
@@ -284,8 +284,8 @@ namespace RG.fio_allenbradley
 
             // connected is cleared first so the state stays false even if Disconnect fails.
             connected = false;
-            string removeMessage = string.Empty;
-            Disconnect(out removeMessage);
+            string disconnectError = string.Empty;
+            Disconnect(out disconnectError);
             return true;
         }
 

@@ -86,11 +86,10 @@ namespace s7plcsim_advanced
             }
             try
             {
-                bool dint = message.GetBool("dtw");
-                // The flag is named for double words but selects the 2-byte (Int16) size when
-                // true; otherwise each value takes 4 bytes (Int32). Reads and writes both use this
-                // same size.
-                uint size = (uint)(dint ? 2 : 4);
+                bool int16 = message.GetBool("dtw");
+                // When true the flag selects the 2-byte (Int16) size; otherwise each value takes 4
+                // bytes (Int32). Reads and writes both use this same size.
+                uint size = (uint)(int16 ? 2 : 4);
                 uint boi = (uint)message.GetInt("bio");
                 uint boo = (uint)message.GetInt("boo");
                 int boc = message.GetInt("boc");
@@ -126,7 +125,7 @@ namespace s7plcsim_advanced
                     {
                         Array.Reverse(bArr);
                     }
-                    ow[wIdx] = dint ? BitConverter.ToInt16(bArr, 0) : BitConverter.ToInt32(bArr, 0);
+                    ow[wIdx] = int16 ? BitConverter.ToInt16(bArr, 0) : BitConverter.ToInt32(bArr, 0);
                 }
                 response.SetIntArray("w", ow);
 
@@ -147,7 +146,7 @@ namespace s7plcsim_advanced
                     {
                         // The Int16 cast keeps only the low 16 bits, so values outside
                         // -32768..32767 wrap rather than fail.
-                        byte[] bArr = dint ? BitConverter.GetBytes((Int16)w[wIdx]) : BitConverter.GetBytes(w[wIdx]);
+                        byte[] bArr = int16 ? BitConverter.GetBytes((Int16)w[wIdx]) : BitConverter.GetBytes(w[wIdx]);
                         if (BitConverter.IsLittleEndian)
                         {
                             Array.Reverse(bArr);

@@ -100,7 +100,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J7_1_Options_BannerIidRateAndUnknownOption()
+        public void Options_BannerIidRateAndUnknownOption()
         {
             var id = Guid.NewGuid();
             var output = DebugOutput(id, "-iid:{" + id + "}", "-rate:250", "-bogus:1");
@@ -114,7 +114,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J7_2_Connect_EachDriverType()
+        public void Connect_EachDriverType()
         {
             using (var d = Start())
             {
@@ -146,7 +146,7 @@ namespace Tests
         [Theory]
         [InlineData("logix", "Int", "Real", "Bool")]
         [InlineData("slc505", null, null, null)]
-        public void J7_3_ReadWrite_WritesThenReadsBack(string driver, string ints, string reals, string bools)
+        public void ReadWrite_WritesThenReadsBack(string driver, string ints, string reals, string bools)
         {
             using (var d = Start())
             {
@@ -243,7 +243,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J7_4_Disconnect_ThenReadWriteFails()
+        public void Disconnect_ThenReadWriteFails()
         {
             using (var d = Start())
             {
@@ -255,7 +255,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J7_5_Shutdown_EndsTheProcess()
+        public void Shutdown_EndsTheProcess()
         {
             using (var d = Start())
             {

@@ -24,7 +24,7 @@ namespace Tests
         private static Message Connect(DriverProcess driver) => Call(driver, "Connect", m => m.SetString("id", "PLC_1"));
 
         [Fact]
-        public void J6_1_ConnectAttachesToTheNamedInstance_AndFailsWithoutAName()
+        public void ConnectAttachesToTheNamedInstance_AndFailsWithoutAName()
         {
             using (var driver = Start())
             {
@@ -39,7 +39,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J6_2_ReadWriteReadsBackBitsAndValuesInBothSizesMostSignificantByteFirst()
+        public void ReadWriteReadsBackBitsAndValuesInBothSizesMostSignificantByteFirst()
         {
             using (var driver = Start())
             {
@@ -77,7 +77,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J6_3_DisconnectRepliesOkAndEndsTheProcess()
+        public void DisconnectRepliesOkAndEndsTheProcess()
         {
             using (var driver = Start())
             {
